@@ -99,7 +99,7 @@ namespace Plugin.Tests
                 ("INFO", "Order paid", null),
                 ("WARN", "Order late", null),
                 ("WARN", "Order checked", null),
-                ("WARN", "Terminal down", null)
+                ("ERROR", "Terminal down", failure)
             }, _log.Lines);
         }
 

@@ -18,13 +18,13 @@ namespace Plugin.Extension.LogEventSinks
             // The message is rendered before the level check, so every level uses the same format
             // provider.
             var message = logEvent.RenderMessage(_formatProvider);
-            // Only Error events hand their exception to the terminal log; any other level's
-            // exception is dropped and only the rendered message is kept.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // Only Error and Fatal events hand their exception to the terminal log; any other
+            // level's exception is dropped and only the rendered message is kept.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 Resto.Front.Api.PluginContext.Log.Error(message, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 Resto.Front.Api.PluginContext.Log.Error(message);
             }
