@@ -58,37 +58,37 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", SourceName)
                 .Enrich.WithProperty("ReleaseVersion", ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", ReleaseType)
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
-                    item.Dsn = SentryBaseUrl;
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 300;
-                    item.Environment = ReleaseType;
-                    item.Release = ReleaseVersion;
-                    item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                    options.Dsn = SentryBaseUrl;
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 300;
+                    options.Environment = ReleaseType;
+                    options.Release = ReleaseVersion;
+                    options.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
                     // Only Warning and above are sent as Sentry events; Information and above are
                     // kept as breadcrumbs, up to 300.
-                    item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
-                    item.DefaultTags.Add("ProjectName", ProjectName);
-                    item.DefaultTags.Add("SourceName", SourceName);
-                    item.DefaultTags.Add("ReleaseVersion", ReleaseVersion);
-                    item.DefaultTags.Add("ReleaseType", ReleaseType);
+                    options.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                    options.DefaultTags.Add("ProjectName", ProjectName);
+                    options.DefaultTags.Add("SourceName", SourceName);
+                    options.DefaultTags.Add("ReleaseVersion", ReleaseVersion);
+                    options.DefaultTags.Add("ReleaseType", ReleaseType);
                     // The tags are read from the host once, when the logger is built.
-                    AddIikoTags(item);
+                    AddIikoTags(options);
                 }).WriteTo.IikoSink()
                 .CreateLogger();
         }
-        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions item)
+        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions options)
         {
             var hostAgentId = PluginContext.Operations.GetHostAgentId();
-            item.DefaultTags.Add("HostAgentId", hostAgentId.ToString());
+            options.DefaultTags.Add("HostAgentId", hostAgentId.ToString());
             var terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal.Name);
+            options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal.Name);
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", restaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
         }
         public void Dispose()
         {
