@@ -81,8 +81,7 @@ namespace Plugin
         }
         private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions options)
         {
-            var hostAgentId = PluginContext.Operations.GetHostAgentId();
-            options.DefaultTags.Add("HostAgentId", hostAgentId.ToString());
+            options.DefaultTags.Add("HostAgentId", PluginContext.Operations.GetHostAgentId().ToString());
             var terminal = PluginContext.Operations.GetHostTerminal();
             options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
             options.DefaultTags.Add("TerminalName", terminal.Name);
